@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Specialized;
+using System.Windows.Forms;
+using System.Web;
+
+namespace SELVILOR
+{
+    public partial class Form1 : Form
+    {
+        /// <summary>
+        /// Builds the controls only; nothing is collected until the Collect button is clicked.
+        /// </summary>
+        public Form1()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Writes one "key:value" line per distinct key. The NameValueCollection indexer joins all
+        /// values added under a key with commas. For example, a slot key given "PCI" and then
+        /// "Male" becomes "Slot_1_ConnectorType:PCI,Male".
+        /// </summary>
+        private void _btnCopy_Click(object sender, EventArgs e)
+        {
+            string[] res = new string[_nvcMaster.Count];
+
+            for (int i = 0; i < _nvcMaster.Keys.Count; i++)
+            {
+                res[i] = _nvcMaster.Keys[i] + ":" + _nvcMaster[_nvcMaster.Keys[i]];
+            }
+
+            string finalResult = "";
+            for (int i = 0; i < _nvcMaster.Count; i++)
+                finalResult += res[i] + "\n";
+
+            Clipboard.SetText(finalResult);
+        }
+
+        /// <summary>
+        /// Returns a new collection and leaves mc unchanged. Each value is HTML-decoded.
+        /// Underscores are removed from keys, so "OnBoardDevice_1_Name" becomes
+        /// "OnBoardDevice1Name". Trademark marks and "Ethernet" are removed from both keys and
+        /// values.
+        /// </summary>
+        private static System.Collections.Specialized.NameValueCollection MasterIterator(System.Collections.Specialized.NameValueCollection mc)
+        {
+            System.Collections.Specialized.NameValueCollection result = new System.Collections.Specialized.NameValueCollection();
+
+            for (int i = 0; i < mc.Keys.Count; i++)
+            {
+                string result_key = mc.Keys[i];
+                string result_val = HttpUtility.HtmlDecode(mc[mc.Keys[i]]);
+
+                result_key = result_key.Replace("_", "");
+                result_key = result_key.Replace("(TM)", "");
+                result_key = result_key.Replace("(tm)", "");
+                result_key = result_key.Replace("(Tm)", "");
+                result_key = result_key.Replace("(R)", "");
+                result_key = result_key.Replace("(r)", "");
+                result_key = result_key.Replace("Ethernet", "");
+                result_val = result_val.Replace("(TM)", "");
+                result_val = result_val.Replace("(tm)", "");
+                result_val = result_val.Replace("(Tm)", "");
+                result_val = result_val.Replace("(R)", "");
+                result_val = result_val.Replace("(r)", "");
+                result_val = result_val.Replace("Ethernet", "");
+
+                // The match is exact and case-sensitive against the already-stripped value. An
+                // entry whose value matches a listed name is left out of the result.
+                switch (result_val)
+                {
+                    case "ATK Generic Function":
+                    case "Plug-and-Play Modem":
+                    case "HID-compliant vendor-defined device":
+                    case "Composite Bus Enumerator":
+                    case "WAN Miniport (PPTP)":
+                    case "Standard Floppy disk controller":
+                    case "Standard IDE ATA/ATAPI controllers":
+                    case "Standard NV PCI System Management Controller":
+                    case "Microsoft ACPI-Compliant System":
+                    case "Microsoft UAA Bus Driver for High Definition Audio":
+                    case "Bluetooth devices":
+                    case "Intel(R) PCI-to-PCI Bridge - 2448":
+                    case "Intel Management Engine Interface":
+                    case "UMBUS Enumerator":
+                    case "Microsoft Virtual WiFi Miniport Adapter":
+                    case "Standard Serial over Bluetooth link (COM8)":
+                    case "Standard Serial over Bluetooth link (COM9)":
+                    case "Microsoft System Management BIOS Driver": break;
+                    default:
+                        result.Add(result_key, result_val);
+                        break;
+                }
+            }
+            return result;
+        }
+
+        private void _btnClear_Click(object sender, EventArgs e)
+        {
+            TabControl.TabPageCollection tpc = _tabResult.TabPages;
+            // Removes pages from the end down to index 1 so that each removal does not shift the
+            // pages still to be visited. Page 0 stays and only its controls are cleared, so at
+            // least one page must exist.
+            for (int i = tpc.Count - 1; i > 0; i--)
+                _tabResult.TabPages.RemoveAt(i);
+
+            _tabResult.TabPages[0].Controls.Clear();
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.Management;
+
+namespace SELVILOR
+{
+    /// <summary>
+    /// Cooling devices of all four classes share one counter, so Cooling_N numbering runs across
+    /// classes in this order.
+    /// </summary>
+    class SystemCooling
+    {
+        private ArrayList _error = new ArrayList();
+
+        public ArrayList Get(NameValueCollection nvcMaster)
+        {
+            var protocols = new string[] { "Fan", "HeatPipe", "Refrigeration", "TemperatureProbe" };
+            var deviceCount = 0;
+            for (int protIndex = 0; protIndex < protocols.Length; protIndex++)
+            {
+                try
+                {
+                    // A failing class query is recorded and the remaining classes are still read.
+                    ManagementObjectSearcher search = new ManagementObjectSearcher("Select Caption, Description, Name from Win32_" + protocols[protIndex]);
+                    foreach (ManagementObject obj in search.Get())
+                    {
+                        deviceCount++;
+                        var title = "Cooling_" + deviceCount.ToString() + "_";
+
+                        PropertyDataCollection props = obj.Properties;
+                        foreach (PropertyData prop in props)
+                        {
+                            if (prop.Value != null)
+                            {
+                                try
+                                {
+                                    CommonProps.NameNormalizer(nvcMaster, title + "Name", (string)prop.Value);
+                                }
+                                catch (Exception e1)
+                                {
+                                    _error.Add("e1:" + e1.Message);
+                                }
+                            }
+                        }
+                        // Type holds the WMI class suffix, for example "Fan".
+                        nvcMaster.Add(title + "Type", protocols[protIndex]);
+                    }
+                }
+                catch (Exception e2)
+                {
+                    _error.Add("e2:" + e2.Message);
+                }
+            }
+            nvcMaster.Add("Cooling_Count", deviceCount.ToString());
+
+            return _error;
+        }
+    }
+}
