@@ -120,6 +120,31 @@ namespace SELVILOR
             System.Collections.ArrayList er = systemMainboard.Get(_nvcMaster);
             if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
 
+            SystemProcessor systemProcessor = new SystemProcessor();
+            er = systemProcessor.Get(_nvcMaster);
+            if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
+
+            SystemMemory systemMemory = new SystemMemory();
+            er = systemMemory.Get(_nvcMaster);
+            if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
+
+            SystemVideo systemVideo = new SystemVideo();
+            er = systemVideo.Get(_nvcMaster);
+            if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
+
+            SystemSound systemSound = new SystemSound();
+            er = systemSound.Get(_nvcMaster);
+            if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
+
+            SystemCooling systemCooling = new SystemCooling();
+            er = systemCooling.Get(_nvcMaster);
+            if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
+
+            NameValueCollection nvcStorageProtocol = new NameValueCollection();
+            SystemControllers systemControllers = new SystemControllers();
+            er = systemControllers.Get(_nvcMaster, nvcStorageProtocol);
+            if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);
+
             SystemMisc systemMisc = new SystemMisc();
             er = systemMisc.Get(_nvcMaster);
             if (er.Count > 0) CommonProps.ErrorReport(_nvcMaster, er);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Windows.Forms;
 using System.Web;
 
@@ -13,6 +14,39 @@ namespace SELVILOR
         public Form1()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Runs every collector and shows the result on one page per group of keys, a key's text
+        /// before its first '_', in the order the keys came. Each page lists the keys and values
+        /// as MasterIterator cleans them. Earlier pages are first emptied as Clear List does.
+        /// </summary>
+        private void _btnCollect_Click(object sender, EventArgs e)
+        {
+            if (_tabResult.TabPages.Count > 0) _btnClear_Click(sender, e);
+
+            NameValueCollection nvcResult = GetWin32ComputerSystem();
+            int pageIndex = 0;
+            foreach (var group in nvcResult.AllKeys.GroupBy(key => key.Split('_')[0]))
+            {
+                NameValueCollection nvcGroup = new NameValueCollection();
+                foreach (string key in group) nvcGroup.Add(key, nvcResult[key]);
+                NameValueCollection cleaned = MasterIterator(nvcGroup);
+
+                ListView list = new ListView();
+                list.View = View.Details;
+                list.Dock = DockStyle.Fill;
+                list.Columns.Add("Key", 220);
+                list.Columns.Add("Value", 340);
+                for (int i = 0; i < cleaned.Count; i++)
+                    list.Items.Add(new ListViewItem(new string[] { cleaned.GetKey(i), cleaned[i] }));
+
+                // Clear List keeps page 0, so the first group goes there; the others get new pages.
+                if (pageIndex > 0 || _tabResult.TabPages.Count == 0) _tabResult.TabPages.Add(new TabPage());
+                _tabResult.TabPages[pageIndex].Text = group.Key;
+                _tabResult.TabPages[pageIndex].Controls.Add(list);
+                pageIndex++;
+            }
         }
 
         /// <summary>

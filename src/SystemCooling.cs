@@ -15,7 +15,15 @@ namespace SELVILOR
 
         public ArrayList Get(NameValueCollection nvcMaster)
         {
-            var protocols = new string[] { "Fan", "HeatPipe", "Refrigeration", "TemperatureProbe" };
+            return Get(nvcMaster, "Cooling", new string[] { "Fan", "HeatPipe", "Refrigeration", "TemperatureProbe" });
+        }
+
+        /// <summary>
+        /// Reads the names of every device of the given classes into group + "_N_" keys, N shared
+        /// across the classes, and adds group + "_Count". SystemMisc reads its classes here too.
+        /// </summary>
+        public ArrayList Get(NameValueCollection nvcMaster, string group, string[] protocols)
+        {
             var deviceCount = 0;
             for (int protIndex = 0; protIndex < protocols.Length; protIndex++)
             {
@@ -26,7 +34,7 @@ namespace SELVILOR
                     foreach (ManagementObject obj in search.Get())
                     {
                         deviceCount++;
-                        var title = "Cooling_" + deviceCount.ToString() + "_";
+                        var title = group + "_" + deviceCount.ToString() + "_";
 
                         PropertyDataCollection props = obj.Properties;
                         foreach (PropertyData prop in props)
@@ -52,7 +60,7 @@ namespace SELVILOR
                     _error.Add("e2:" + e2.Message);
                 }
             }
-            nvcMaster.Add("Cooling_Count", deviceCount.ToString());
+            nvcMaster.Add(group + "_Count", deviceCount.ToString());
 
             return _error;
         }

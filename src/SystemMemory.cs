@@ -77,7 +77,7 @@ namespace SELVILOR
             }
             catch (Exception e)
             {
-                System.Console.WriteLine("error: ", e.Message);
+                System.Console.WriteLine("error: " + e.Message);
             }
             return _error;
         }
@@ -132,7 +132,7 @@ namespace SELVILOR
             {
                 // Failures of the array query are only printed, unlike the module query below,
                 // whose failures are recorded as "e2".
-                System.Console.WriteLine("error: ", e2.Message);
+                System.Console.WriteLine("error: " + e2.Message);
             }
             try
             {

@@ -112,7 +112,7 @@ namespace SELVILOR
                     nvcMaster.Add(title, "VGA");
                     break;
                 case 6:
-                    nvcMaster.Add(title, "SGVA");
+                    nvcMaster.Add(title, "SVGA");
                     break;
                 case 7:
                     nvcMaster.Add(title, "MDA");
