@@ -52,10 +52,12 @@ namespace SELVILOR
         /// <summary>
         /// Writes one "key:value" line per distinct key. The NameValueCollection indexer joins all
         /// values added under a key with commas. For example, a slot key given "PCI" and then
-        /// "Male" becomes "Slot_1_ConnectorType:PCI,Male".
+        /// "Male" becomes "Slot_1_ConnectorType:PCI,Male". Before the first Collect there is
+        /// nothing to copy, and the clipboard is left as it is.
         /// </summary>
         private void _btnCopy_Click(object sender, EventArgs e)
         {
+            if (_nvcMaster == null) return;
             string[] res = new string[_nvcMaster.Count];
 
             for (int i = 0; i < _nvcMaster.Keys.Count; i++)
@@ -114,7 +116,7 @@ namespace SELVILOR
                     case "Microsoft ACPI-Compliant System":
                     case "Microsoft UAA Bus Driver for High Definition Audio":
                     case "Bluetooth devices":
-                    case "Intel(R) PCI-to-PCI Bridge - 2448":
+                    case "Intel PCI-to-PCI Bridge - 2448":
                     case "Intel Management Engine Interface":
                     case "UMBUS Enumerator":
                     case "Microsoft Virtual WiFi Miniport Adapter":
@@ -133,12 +135,12 @@ namespace SELVILOR
         {
             TabControl.TabPageCollection tpc = _tabResult.TabPages;
             // Removes pages from the end down to index 1 so that each removal does not shift the
-            // pages still to be visited. Page 0 stays and only its controls are cleared, so at
-            // least one page must exist.
+            // pages still to be visited. Page 0 stays and only its controls are cleared; before
+            // the first Collect there is no page and nothing to clear.
             for (int i = tpc.Count - 1; i > 0; i--)
                 _tabResult.TabPages.RemoveAt(i);
 
-            _tabResult.TabPages[0].Controls.Clear();
+            if (tpc.Count > 0) _tabResult.TabPages[0].Controls.Clear();
         }
     }
 }

@@ -93,9 +93,10 @@ namespace SELVILOR
                 controllerCount++;
                 var propNameBase = "Controller_" + controllerCount.ToString() + "_";
 
-                // Passed by ref because a SCSI controller whose name shows Serial ATA changes
-                // protocol to "SATA" for the devices that follow.
-                ControllerDevice(nvcMaster, controllerDevicePairs.GetKey(cdIndex), propNameBase, ref protocol);
+                // Each controller starts from the bus type. Passed by ref because a SCSI controller
+                // whose name shows Serial ATA changes it to "SATA" for its own devices.
+                var controllerProtocol = protocol;
+                ControllerDevice(nvcMaster, controllerDevicePairs.GetKey(cdIndex), propNameBase, ref controllerProtocol);
 
                 // Throws NullReferenceException if a controller has no devices (value still null);
                 // no catch surrounds this loop.
@@ -132,7 +133,7 @@ namespace SELVILOR
                     {
                         var index1 = deviceIndex + 1;
                         var devBase = "Device_" + controllerCount.ToString() + "_" + index1.ToString() + "_";
-                        Device(nvcMaster, nvcStorageProtocol, devices[deviceIndex], devBase, protocol);
+                        Device(nvcMaster, nvcStorageProtocol, devices[deviceIndex], devBase, controllerProtocol);
                     }
                 }
             }

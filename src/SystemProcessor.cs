@@ -143,8 +143,9 @@ namespace SELVILOR
                         // Only processor 0's registry entry is read, and its name is applied to
                         // every processor's prefix. A missing key or value throws inside this try
                         // and is ignored, so the name from the inventory query stays.
-                        RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"Hardware\DESCRIPTION\System\CentralProcessor\0");
-                        string name = rk.GetValue("ProcessorNameString").ToString();
+                        string name;
+                        using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"Hardware\DESCRIPTION\System\CentralProcessor\0"))
+                            name = rk.GetValue("ProcessorNameString").ToString();
                         name = Regex.Replace(name, @"\s+", " ");
                         name = name.Trim();
                         if (name != null && name.ToLower().Contains("core") && name.ToLower().Contains("duo"))

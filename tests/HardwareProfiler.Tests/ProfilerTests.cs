@@ -85,6 +85,14 @@ public class ProfilerTests
     [Fact]
     public void CopyDataPutsEveryRawKeyOnTheClipboard()
     {
+        using (Form1 form = new Form1())
+        {
+            form.Show();
+            Clipboard.SetText("earlier");
+            Click(form, "_btnCopy");
+            Assert.Equal("earlier", Clipboard.GetText());
+        }
+
         using (Form1 form = Collect(Sample))
         {
             Click(form, "_btnCopy");
@@ -100,6 +108,13 @@ public class ProfilerTests
     [Fact]
     public void ClearListLeavesOneEmptyPage()
     {
+        using (Form1 form = new Form1())
+        {
+            form.Show();
+            Click(form, "_btnClear");
+            Assert.Empty(Tabs(form).TabPages);
+        }
+
         using (Form1 form = Collect(Sample))
         {
             Click(form, "_btnClear");
@@ -176,6 +191,20 @@ public class ProfilerTests
             Assert.Equal("1394", shown["Controller1Type"]);
             Assert.Equal("0", shown["Controller1DeviceCount"]);
         }
+
+        // A SATA controller does not make the SCSI controller after it SATA too.
+        string repository = Repository(
+            Instance("Win32_SCSIControllerDevice", "Antecedent=Win32_SCSIController.DeviceID=\"PCI1\"", "Dependent=Win32_PnPEntity.DeviceID=\"DISK1\"")
+            + Instance("Win32_SCSIControllerDevice", "Antecedent=Win32_SCSIController.DeviceID=\"PCI2\"", "Dependent=Win32_PnPEntity.DeviceID=\"DISK2\"")
+            + Instance("Win32_PnPEntity", "DeviceID=PCI1", "Name=Intel ICH10R SATA RAID Controller")
+            + Instance("Win32_PnPEntity", "DeviceID=PCI2", "Name=LSI Adapter, Ultra320 SCSI"));
+        using (Form1 form = Collect(repository))
+        {
+            Dictionary<string, string> shown = Shown(form);
+            Assert.Equal("SATA", shown["Controller1Type"]);
+            Assert.Equal("SCSI", shown["Controller2Type"]);
+        }
+        File.Delete(repository);
     }
 
     [Fact]
