@@ -93,28 +93,26 @@ namespace SELVILOR
             var propNameBase = "Memory_" + deviceCount.ToString() + "_";
             try
             {
-                var searchProtocol = new ManagementObjectSearcher(groupStatement);
-                foreach (var o in searchProtocol.Get()) 
+                var search = new ManagementObjectSearcher(groupStatement);
+                foreach (ManagementObject obj in search.Get())
                 {
-                    var oProp = (ManagementObject)o;
-                    var props = oProp.Properties;
-                    foreach (var prop in props)  
+                    var props = obj.Properties;
+                    foreach (var prop in props)
                     {
-                        var propProt = prop; 
-                        if (propProt.Value != null)
+                        if (prop.Value != null)
                         {
                             try
                             {
-                                switch (propProt.Name)
+                                switch (prop.Name)
                                 {
                                     case "Location":
                                         // WMI returns these as uint16; the unboxing cast throws if
                                         // the boxed type differs, and the catch below records that
                                         // as "e1".
-                                        Location(nvcMaster, propNameBase + propProt.Name, (UInt16)propProt.Value);
+                                        Location(nvcMaster, propNameBase + prop.Name, (UInt16)prop.Value);
                                         break;
                                     case "Use":
-                                        Use(nvcMaster, propNameBase + propProt.Name, (UInt16)propProt.Value);
+                                        Use(nvcMaster, propNameBase + prop.Name, (UInt16)prop.Value);
                                         break;
                                 }
                             }
@@ -136,85 +134,83 @@ namespace SELVILOR
             }
             try
             {
-                var searchProtocol = new ManagementObjectSearcher(componentStatement);
-                foreach (var o in searchProtocol.Get())
+                var search = new ManagementObjectSearcher(componentStatement);
+                foreach (ManagementObject obj in search.Get())
                 {
-                    ManagementObject oProp = (ManagementObject)o;
-                    PropertyDataCollection props = oProp.Properties;
+                    PropertyDataCollection props = obj.Properties;
                     foreach (PropertyData prop in props)
                     {
-                        PropertyData propProt = prop;
-                        if (propProt.Value != null)
+                        if (prop.Value != null)
                         {
                             try
                             {
-                                switch(propProt.Name)
+                                switch(prop.Name)
                                 {
                                     case "BankLabel":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "Capacity":
-                                        CommonProps.Memory(nvcMaster, propNameBase + propProt.Name, (UInt64)propProt.Value);
+                                        CommonProps.Memory(nvcMaster, propNameBase + prop.Name, (UInt64)prop.Value);
                                         break;
                                     // Caption, Description and Name all go to the same "Name" key;
                                     // how duplicates combine is left to NameNormalizer.
                                     case "Caption":
                                     case "Description":
                                     case "Name":
-                                        CommonProps.NameNormalizer(nvcMaster, propNameBase + "Name", (string)propProt.Value);
+                                        CommonProps.NameNormalizer(nvcMaster, propNameBase + "Name", (string)prop.Value);
                                         break;
                                     // Numeric widths are written as raw numbers with no unit.
                                     case "DataWidth":
-                                        nvcMaster.Add(propNameBase + propProt.Name, propProt.Value.ToString());
+                                        nvcMaster.Add(propNameBase + prop.Name, prop.Value.ToString());
                                         break;
                                     case "DeviceLocator":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "FormFactor":
-                                        FormFactor(nvcMaster, propNameBase + propProt.Name, (UInt16)propProt.Value);
+                                        FormFactor(nvcMaster, propNameBase + prop.Name, (UInt16)prop.Value);
                                         break;
                                     case "InterleaveDataDepth":
-                                        nvcMaster.Add(propNameBase + propProt.Name, propProt.Value.ToString());
+                                        nvcMaster.Add(propNameBase + prop.Name, prop.Value.ToString());
                                         break;
                                     case "InterleavePosition":
-                                        InterleavePosition(nvcMaster, propNameBase + propProt.Name, (UInt32)propProt.Value);
+                                        InterleavePosition(nvcMaster, propNameBase + prop.Name, (UInt32)prop.Value);
                                         break;
                                     case "Manufacturer":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "MemoryType":
-                                        MemoryType(nvcMaster, propNameBase + propProt.Name, (UInt16)propProt.Value);
+                                        MemoryType(nvcMaster, propNameBase + prop.Name, (UInt16)prop.Value);
                                         break;
                                     case "Model":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "PartNumber":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "PositionInRow":
-                                        nvcMaster.Add(propNameBase + propProt.Name, propProt.Value.ToString());
+                                        nvcMaster.Add(propNameBase + prop.Name, prop.Value.ToString());
                                         break;
                                     case "SKU":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "Speed":
                                         // Appended unit is nanoseconds, as written, whatever the
                                         // WMI value represents.
-                                        nvcMaster.Add(propNameBase + propProt.Name, propProt.Value.ToString() + " nS");
+                                        nvcMaster.Add(propNameBase + prop.Name, prop.Value.ToString() + " nS");
                                         break;
                                     case "Tag":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                     case "TotalWidth":
-                                        nvcMaster.Add(propNameBase + propProt.Name, propProt.Value.ToString());
+                                        nvcMaster.Add(propNameBase + prop.Name, prop.Value.ToString());
                                         break;
                                     case "TypeDetail":
                                         // Only exact single-flag values match; a combination of
                                         // flags such as 128+512 falls through and adds no key.
-                                        TypeDetail(nvcMaster, propNameBase + propProt.Name, (UInt16)propProt.Value);
+                                        TypeDetail(nvcMaster, propNameBase + prop.Name, (UInt16)prop.Value);
                                         break;
                                     case "Version":
-                                        nvcMaster.Add(propNameBase + propProt.Name, (string)propProt.Value);
+                                        nvcMaster.Add(propNameBase + prop.Name, (string)prop.Value);
                                         break;
                                 }
                             }
