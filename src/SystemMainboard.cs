@@ -101,9 +101,9 @@ namespace SELVILOR
                 // also skips the memory count. The "Mainboard_" prefix is reused, which gives the
                 // key "Mainboard_MemoryCount".
                 searcher = new ManagementObjectSearcher("Select MemoryDevices from Win32_PhysicalMemoryArray Where Use = 3");
-                foreach (ManagementObject win32_BaseBoard in searcher.Get())
+                foreach (ManagementObject win32_PhysicalMemoryArray in searcher.Get())
                 {
-                    PropertyDataCollection props = win32_BaseBoard.Properties;
+                    PropertyDataCollection props = win32_PhysicalMemoryArray.Properties;
                     foreach (PropertyData prop in props)
                     {
                         if (prop.Value != null)
