@@ -22,15 +22,15 @@ namespace SELVILOR
         /// Reads the names of every device of the given classes into group + "_N_" keys, N shared
         /// across the classes, and adds group + "_Count". SystemMisc reads its classes here too.
         /// </summary>
-        public ArrayList Get(NameValueCollection nvcMaster, string group, string[] protocols)
+        public ArrayList Get(NameValueCollection nvcMaster, string group, string[] classes)
         {
             var deviceCount = 0;
-            for (int protIndex = 0; protIndex < protocols.Length; protIndex++)
+            for (int classIndex = 0; classIndex < classes.Length; classIndex++)
             {
                 try
                 {
                     // A failing class query is recorded and the remaining classes are still read.
-                    ManagementObjectSearcher search = new ManagementObjectSearcher("Select Caption, Description, Name from Win32_" + protocols[protIndex]);
+                    ManagementObjectSearcher search = new ManagementObjectSearcher("Select Caption, Description, Name from Win32_" + classes[classIndex]);
                     foreach (ManagementObject obj in search.Get())
                     {
                         deviceCount++;
@@ -52,7 +52,7 @@ namespace SELVILOR
                             }
                         }
                         // Type holds the WMI class suffix, for example "Fan".
-                        nvcMaster.Add(title + "Type", protocols[protIndex]);
+                        nvcMaster.Add(title + "Type", classes[classIndex]);
                     }
                 }
                 catch (Exception e2)
