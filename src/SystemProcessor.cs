@@ -16,9 +16,9 @@ namespace SELVILOR
         {
             try
             {
-                ManagementObjectSearcher ProcObj = new ManagementObjectSearcher("Select * from Win32_Processor");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select * from Win32_Processor");
                 int i = 0;
-                foreach (ManagementObject m in ProcObj.Get())
+                foreach (ManagementObject m in searcher.Get())
                 {
                     i++;
                     // Processors are numbered from 1 in the order the query returns them, for
@@ -70,7 +70,7 @@ namespace SELVILOR
                                     // CurrentVoltage is in tenths of a volt, so 12 becomes "1.2
                                     // V". Invariant culture keeps the decimal point regardless of
                                     // the user's locale.
-                                    decimal v = (decimal)(ushort)p.Value;
+                                    decimal v = (ushort)p.Value;
                                     nvcMaster.Add(prefix + p.Name, (v / 10).ToString("F1", CultureInfo.InvariantCulture) + " V");
                                     break;
 
