@@ -18,12 +18,12 @@ namespace SELVILOR
         {
             try
             {
-                ManagementObjectSearcher searcher1 = new ManagementObjectSearcher("Select Caption, Description, DeviceID, Manufacturer, Name, ProductName from Win32_SoundDevice");
-                int _soundCount = 0;
-                foreach (ManagementObject mo1 in searcher1.Get()) { _soundCount++;
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("Select Caption, Description, DeviceID, Manufacturer, Name, ProductName from Win32_SoundDevice");
+                int soundCount = 0;
+                foreach (ManagementObject mo in searcher.Get()) { soundCount++;
                     // Keys are numbered from 1, so the second device uses the "Sound_2_" prefix.
-                    string _key = "Sound_" + _soundCount.ToString() + "_";
-                    PropertyDataCollection pdc = mo1.Properties;
+                    string key = "Sound_" + soundCount.ToString() + "_";
+                    PropertyDataCollection pdc = mo.Properties;
                     // Properties WMI returns as null are skipped, so a device only gets keys for
                     // values it actually reports.
                     foreach (PropertyData pd in pdc) { if (pd.Value != null) {
@@ -36,20 +36,20 @@ namespace SELVILOR
                                     case "Description":
                                     case "Name":
                                     case "ProductName":
-                                        CommonProps.NameNormalizer(nvcMaster, _key + "Name", (string)pd.Value);
+                                        CommonProps.NameNormalizer(nvcMaster, key + "Name", (string)pd.Value);
                                         break;
                                     case "DeviceID":
-                                        CommonProps.AddIfUSBDevice(nvcMaster, _key, (string)pd.Value);
+                                        CommonProps.AddIfUSBDevice(nvcMaster, key, (string)pd.Value);
                                         break;
                                     case "Manufacturer":
-                                        nvcMaster.Add(_key + pd.Name, (string)pd.Value);
+                                        nvcMaster.Add(key + pd.Name, (string)pd.Value);
                                         break;
                                 } } catch (Exception ex) { _error.Add("e1:" + ex.Message); }
                         } }
                 }
                 // This is only written if the whole query succeeds; otherwise the error is logged
                 // with the "e2:" prefix.
-                nvcMaster.Add("Sound_Count", _soundCount.ToString());
+                nvcMaster.Add("Sound_Count", soundCount.ToString());
             }
             catch (Exception ex) { _error.Add("e2:" + ex.Message); }
             return _error;
