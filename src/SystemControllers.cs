@@ -46,10 +46,8 @@ namespace SELVILOR
             try
             {
                 ManagementObjectSearcher search = new ManagementObjectSearcher("Select Antecedent, Dependent from Win32_" + protocol + "ControllerDevice");
-                int relationshipCount = 0;
                 foreach (ManagementObject obj in search.Get())
                 {
-                    relationshipCount++;
                     var controller = String.Empty;
                     PropertyDataCollection props = obj.Properties;
                     foreach (PropertyData prop in props)
